@@ -18,8 +18,8 @@ namespace UnityEngine
 
     public enum HideFlags
     {
-        None = 0,
-        HideAndDontSave = 61,
+        None,
+        HideAndDontSave,
     }
 
     public struct Vector3
