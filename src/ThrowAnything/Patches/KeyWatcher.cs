@@ -1,6 +1,4 @@
 using BelneTro.SotfCommon;
-using BepInEx.Logging;
-using TheForest.Utils;
 using UnityEngine;
 
 namespace ThrowAnything.Patches;
