@@ -99,7 +99,7 @@ public static class Texts
 
     /// <summary>The line for <paramref name="key"/> (<see cref="Thrown"/> or <see cref="NothingHeld"/>),
     /// in the game's language; any unknown code falls back to English.</summary>
-    public static string Get(string localeCode, string key)
+    public static string Get(string? localeCode, string key)
     {
         // Codes are lowercased, so "zh-Hant" reaches the "zh-hant" entry; a null code is read as
         // English.
@@ -109,7 +109,7 @@ public static class Texts
         string language = ByLanguage.ContainsKey(code) ? code : code.Split('-')[0];
         // An unknown language, or a key missing from it, falls back to the English line; a key
         // missing from English throws KeyNotFoundException.
-        return ByLanguage.TryGetValue(language, out var lines) && lines.TryGetValue(key, out string text)
+        return ByLanguage.TryGetValue(language, out var lines) && lines.TryGetValue(key, out string? text)
             ? text
             : ByLanguage["en"][key];
     }
